@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    private static T instance;
+    
+    public static T Instance
+    {
+        get
+        {
+            // `is null` bypasses Unity's null overload, so a destroyed instance is returned rather
+            // than searched for again.
+            if (instance is null)
+            {
+                instance = FindObjectOfType<T>();
+                if (instance == null)
+                {
+                    // When none exists in the scene, one is created. DontSave keeps it out of
+                    // saved scenes.
+                    GameObject gameObject = new GameObject(typeof(T).Name);
+                    gameObject.hideFlags = HideFlags.DontSave;
+                    instance = gameObject.AddComponent<T>();
+                }
+            }
+        
+            return instance;
+        }
+    }
+    
+    public virtual void Initialize() {}
+}
