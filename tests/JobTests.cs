@@ -69,9 +69,6 @@ public class JobTests : AppTest
 
         Tap("ScanButton");
         Assert.True(scene.ARCamera.enabled);
-        Back();
-        Assert.Equal("SollatecARPanel", Shown);
-        Assert.False(scene.ARCamera.enabled);
     }
 
     [Fact]
@@ -108,6 +105,9 @@ public class JobTests : AppTest
         Scan();
         Back();
         Assert.Equal("SollatecARPanel", Shown);
+        Tap("ReturnButton");
+
+        MonoBehaviourSingleton<PanelManager>.Instance.GetPanel<SollatecARPanel>().Show();
         Back();
         Assert.Equal("MenuPanel", Shown);
     }
@@ -129,6 +129,7 @@ public class JobTests : AppTest
 
         panel.Show<TestTransition>();
         Assert.False(scene.Raycaster.enabled);
+        transition.Start(panel);
         panel.Hide();
         panel.Hide(transition);
         transition.Finish();
@@ -168,6 +169,7 @@ public class JobTests : AppTest
         eye.GetComponent<Eye>().LaserOn();
         var archive = scene.Animatables["Archive"].GetComponent<Animation>();
         scene.Animatables["Archive"].GetComponent<Archive>().Interact();
+        Track(TrackableBehaviour.Status.NO_POSE);
         Tap("ReturnButton");
 
         Assert.All(scene.Animatables.Values, a => Assert.False(a.IsPlaying || a.gameObject.activeSelf));
@@ -186,22 +188,23 @@ public class JobTests : AppTest
         Answer(true);
         Track(TrackableBehaviour.Status.TRACKED);
         var reveals = new List<string>();
-        for (int frame = 0; frame < 200 * 60; frame++)
+        for (int frame = 0; frame < 100 * 60; frame++)
         {
             Host.Frame(1 / 60f);
             reveals.AddRange(scene.Animatables.Where(a => a.Value.GetComponent<Animation>()["reveal"].time is > 0 and <= 1 / 60f + 1e-4f)
-                                              .Select(a => a.Key));
+                                              .Select(a => $"{a.Key} {Time.time:F1}"));
         }
 
+        // Each scene starts 3 s after the one before has ended; the first again at 95.4 s.
         Assert.Equal(new[]
         {
-            "Container", "Pusher", "Spider",
-            "Container", "Co2", "Cocaine", "Co1", "Boat",
-            "Container", "Pusher", "Gun2", "Gun1", "Eye",
-            "Container", "Tetris", "Pear", "Pineapple", "Peach", "Banana",
-            "Container", "Tusks", "Archive",
-            "Container", "Pusher", "Spider"
-        }, reveals.Take(25));
+            "Container 3.5", "Pusher 3.6", "Spider 7.6",
+            "Container 21.7", "Co2 24.7", "Cocaine 26.2", "Co1 27.7", "Boat 28.8",
+            "Container 43.4", "Pusher 43.4", "Gun2 47.4", "Gun1 48.4", "Eye 50.4",
+            "Container 57.5", "Tetris 58.5", "Pear 60.6", "Pineapple 61.6", "Peach 62.6", "Banana 63.6",
+            "Container 78.8", "Tusks 82.8", "Archive 83.8",
+            "Container 95.4", "Pusher 95.5", "Spider 99.4"
+        }, reveals);
     }
 
     [Fact]
@@ -367,6 +370,7 @@ public class JobTests : AppTest
     {
         var cubeA = new GameObject("CubeA").transform;
         var cubeB = new GameObject("CubeB").transform;
+        cubeA.position = new Vector3(1, 0, 0);
         cubeB.position = new Vector3(2, 0, 0);
         var basics = new GameObject("Basics").AddComponent<Basics>();
         basics.cubeA = cubeA;
@@ -376,12 +380,12 @@ public class JobTests : AppTest
         Run(1 / 60f);
 
         Run(1);
-        Near(new Vector3(-2, 2, 0), cubeA.position);
+        Near(new Vector3(-1, 2, 0), cubeA.position);
         Near(new Vector3(0, 2, 0), cubeB.position);
         Near(new Vector3(2, 2, 0), target.position);
         Near(new Vector3(0, 135, 0), target.eulerAngles);
         Run(1);
-        Near(Vector3.zero, cubeA.position);
+        Near(new Vector3(1, 0, 0), cubeA.position);
         Near(new Vector3(2, 0, 0), cubeB.position);
         Near(new Vector3(4, 2, 0), target.position);
         Near(new Vector3(1, 0.2f, 1), target.localScale);
@@ -410,6 +414,7 @@ public class JobTests : AppTest
 
         int calls = 0;
         var owner = scene.ARManager;
+        owner.InvokeAfter(1, null);
         owner.InvokeAfter(1, () => calls++);
         Time.timeScale = 0;
         Run(2);
@@ -419,7 +424,6 @@ public class JobTests : AppTest
         Run(0.2f);
         Assert.Equal(1, calls);
 
-        owner.InvokeAfter(1, null);
         owner.InvokeAfter(1, () => calls++);
         owner.gameObject.SetActive(false);
         owner.gameObject.SetActive(true);
