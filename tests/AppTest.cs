@@ -45,6 +45,16 @@ public abstract class AppTest
         Tap("ScanButton");
     }
 
+    /// <summary>Starts the app, registers a transition that the test ends, and hides the menu.</summary>
+    protected TestTransition StartWithTransition()
+    {
+        Start();
+        var transition = new TestTransition();
+        MonoBehaviourSingleton<PanelManager>.Instance.RegisterTransition(transition);
+        MonoBehaviourSingleton<PanelManager>.Instance.GetPanel<MenuPanel>().Hide();
+        return transition;
+    }
+
     protected static void Answer(bool allow) => nl.garlatro.plugin.Main.mContext.Answer(allow);
 
     protected void Track(TrackableBehaviour.Status status) => scene.Marker.GetComponent<TrackableBehaviour>().SetStatus(status);

@@ -115,17 +115,13 @@ public class JobTests : AppTest
     [Fact]
     public void Job07_PanelTransitions()
     {
-        Start();
-        var manager = MonoBehaviourSingleton<PanelManager>.Instance;
-        var transition = new TestTransition();
-        manager.RegisterTransition(transition);
-        var panel = manager.GetPanel<SollatecARPanel>();
+        var transition = StartWithTransition();
+        var panel = MonoBehaviourSingleton<PanelManager>.Instance.GetPanel<SollatecARPanel>();
         var events = new List<string>();
         panel.Showing += p => events.Add("showing");
         panel.Shown += p => events.Add("shown");
         panel.Hiding += p => events.Add("hiding");
         panel.Hidden += p => events.Add("hidden");
-        manager.GetPanel<MenuPanel>().Hide();
 
         panel.Show<TestTransition>();
         Assert.False(scene.Raycaster.enabled);

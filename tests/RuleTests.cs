@@ -24,11 +24,8 @@ public class RuleTests : AppTest
     [Fact]
     public void BackKeyIsIgnoredDuringATransitionAndWithNoPanelShown()
     {
-        Start();
+        var transition = StartWithTransition();
         var manager = MonoBehaviourSingleton<PanelManager>.Instance;
-        var transition = new TestTransition();
-        manager.RegisterTransition(transition);
-        manager.GetPanel<MenuPanel>().Hide();
         manager.GetPanel<SollatecARPanel>().Show<TestTransition>();
         Back();
         Assert.Equal("SollatecARPanel", Shown);
