@@ -79,8 +79,9 @@ public class ExampleScene
         Event(archive, "position", 0.5f, "Interact");
         Event(archive, "spawn", 1, "Idle");
         var eye = animated["Eye"];
-        Child(Child(Child(eye, "oogLoc"), "oogScale"), "oogRot").transform.localRotation = Quaternion.Euler(new Vector3(0, 10, 0));
-        Child(Child(Child(eye.transform.Find("oogLoc").gameObject, "beam"), "beamScaleAndRot"), "beamPoint").transform.localPosition = new Vector3(0, 0, 1);
+        var eyeLocation = Child(eye, "oogLoc");
+        Child(Child(eyeLocation, "oogScale"), "oogRot").transform.localRotation = Quaternion.Euler(new Vector3(0, 10, 0));
+        Child(Child(Child(eyeLocation, "beam"), "beamScaleAndRot"), "beamPoint").transform.localPosition = new Vector3(0, 0, 1);
         Child(eye, "aimLoc");
         eye.AddComponent<Eye>();
         Event(eye, "position", 0.5f, "LaserOn");
