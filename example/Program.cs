@@ -124,9 +124,10 @@ public static class Program
         for (int i = 0; i < frames; i++)
         {
             Host.Frame(FrameTime());
-            if (frames > 1 && i < frames - 1 && scene != null && State(scene) != shown)
+            string now = i < frames - 1 ? State(scene) : shown;
+            if (now != shown)
             {
-                shown = State(scene);
+                shown = now;
                 Console.WriteLine($"after {(i + 1) * FrameTime():F2} s\n{shown}");
             }
         }
