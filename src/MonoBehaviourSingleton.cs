@@ -8,9 +8,9 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBe
     {
         get
         {
-            // `is null` bypasses Unity's null overload, so a destroyed instance is returned rather
-            // than searched for again.
-            if (instance is null)
+            // `== null` uses Unity's null overload, so a destroyed instance is searched for again
+            // rather than returned.
+            if (instance == null)
             {
                 instance = FindObjectOfType<T>();
                 if (instance == null)

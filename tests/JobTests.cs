@@ -398,6 +398,8 @@ public class JobTests : AppTest
         Assert.Same(permissionManager, MonoBehaviourSingleton<PermissionManager>.Instance);
         Assert.Equal("PermissionManager", permissionManager.gameObject.name);
         Assert.Equal(HideFlags.DontSave, permissionManager.gameObject.hideFlags);
+        UnityEngine.Object.Destroy(permissionManager);
+        Assert.True(MonoBehaviourSingleton<PermissionManager>.Instance != null);
         Assert.Equal("Transparent", ScriptableObjectSingleton<SollatecARSettings>.Instance.TransparentShader.name);
         Assert.Same(Singleton<List<int>>.Instance, Singleton<List<int>>.Instance);
     }
