@@ -9,8 +9,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test is a new app start: the stand-in's scene, time and tweens cleared, the singletons' cached instances
-/// dropped, and the example's scene built on a 1440x2560 screen.
+/// Each test is a new app start: the stand-in's scene, time and tweens cleared, the settings asset's cached
+/// instance dropped (the managers' are destroyed with the scene), and the example's scene built on a 1440x2560 screen.
 /// </summary>
 public abstract class AppTest
 {
@@ -19,11 +19,7 @@ public abstract class AppTest
     protected AppTest()
     {
         Host.Reset();
-        foreach (var singleton in new[] { typeof(MonoBehaviourSingleton<PanelManager>), typeof(MonoBehaviourSingleton<ARManager>),
-                                          typeof(MonoBehaviourSingleton<PermissionManager>), typeof(ScriptableObjectSingleton<SollatecARSettings>) })
-        {
-            singleton.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
+        typeof(ScriptableObjectSingleton<SollatecARSettings>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Screen.width = 1440;
         Screen.height = 2560;
         scene = new ExampleScene();
