@@ -201,10 +201,10 @@ public class ARManager : MonoBehaviourSingleton<ARManager>
         {
             // The look direction uses camera forward with world up, so tagged objects turn to face
             // the camera while staying upright.
-            var flattenedRotation = Quaternion.LookRotation(components.ARCamera.transform.forward, Vector3.up);
+            var uprightRotation = Quaternion.LookRotation(components.ARCamera.transform.forward, Vector3.up);
             foreach (var t in lookAtTransforms)
             {
-                t.rotation = flattenedRotation;
+                t.rotation = uprightRotation;
             }
         }
     }

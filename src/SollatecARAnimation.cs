@@ -72,13 +72,13 @@ public class SollatecARAnimation : MonoBehaviour
         }
     }
 
-    public void Hide(bool deactive = true)
+    public void Hide(bool deactivate = true)
     {
         _animation[_hideAnimationClip.name].normalizedTime = _hideAnimationReverse ? 1 : 0;
         _animation[_hideAnimationClip.name].speed = _hideAnimationSpeed;
         _animation.Play(_hideAnimationClip.name);
 
-        if (deactive)
+        if (deactivate)
         {
             // Deactivation waits until no clip is playing, so a Show called during the hide keeps
             // the object active until that ends too.
@@ -114,7 +114,7 @@ public class SollatecARAnimation : MonoBehaviour
 
     private IEnumerator WaitForAnimationFinishRoutine(Action action)
     {
-        while (this._animation.isPlaying)
+        while (_animation.isPlaying)
         {
             yield return null;
         }
