@@ -82,11 +82,10 @@ public class RigidbodyRepositioner : MonoBehaviour
         {
             material.shader = ScriptableObjectSingleton<SollatecARSettings>.Instance.TransparentShader;
 
-            Material selectedMaterial = material;
             // Alpha always tweens from 1, not from the material's current value, down to 0 over
             // duration seconds.
             DOTween.To(() => 1f,
-                (alpha) => { selectedMaterial.SetFloat(_alphaPropertyID, alpha); },
+                (alpha) => { material.SetFloat(_alphaPropertyID, alpha); },
                 0f, duration);
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Animator = UnityEngine.Animator;
 
 public class SpiderAnimationEventHandler : MonoBehaviour
 {
